@@ -1,0 +1,27 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace EPFD.Tests
+{
+    /// <summary>Test databases, made from the SQL text in data/ with the sqlite3 program.</summary>
+    internal static class TestDb
+    {
+        public static string Make(string sqlFile, string name = null)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "epfd-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string db = Path.Combine(dir, name ?? Path.GetFileNameWithoutExtension(sqlFile) + ".mdb");
+            var psi = new ProcessStartInfo("sqlite3", $"\"{db}\"") { RedirectStandardInput = true, RedirectStandardError = true, UseShellExecute = false };
+            using (var p = Process.Start(psi))
+            {
+                p.StandardInput.Write(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", sqlFile)));
+                p.StandardInput.Close();
+                string err = p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                if (p.ExitCode != 0) throw new InvalidOperationException(sqlFile + ": " + err);
+            }
+            return db;
+        }
+    }
+}
