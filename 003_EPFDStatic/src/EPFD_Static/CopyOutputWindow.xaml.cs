@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using EPFD_Static.ViewModels;
 
 namespace EPFD_Static
 {

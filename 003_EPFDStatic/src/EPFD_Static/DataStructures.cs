@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using ExtensionMethods;
+using Newtonsoft.Json.Linq;
 
 namespace EPFD_Static
 {
@@ -46,8 +47,8 @@ namespace EPFD_Static
 			Freqs = new List<Freq>();
 		}
 		/// <summary>
-		/// Builds an affected-network entry without frequencies; d_prot_inc must be non-null or
-		/// Field&lt;DateTime&gt; throws.
+		/// Builds an affected-network entry without frequencies. long_nom and d_prot_inc may be
+		/// null, as the 9.7A/9.7B writers leave long_nom.
 		/// </summary>
 		public static LES FromTrAffNtw(DataRow g)
 		{
@@ -58,9 +59,9 @@ namespace EPFD_Static
             les.coordProv = g.Field<string>("coord_prov");
             les.agreeSt = g.Field<string>("agree_st");
 			les.AdmOrg = new AdmOrg( g.Field<string>("adm"), g.Field<string>("ntwk_org"));
-			les.LongNom = g.Field<float>("long_nom");
+			les.LongNom = g.Field<float?>("long_nom").GetValueOrDefault();
 			les.StAff = g.Field<string>("st_aff");
-			les.DProtInc = g.Field<DateTime>("d_prot_inc");
+			les.DProtInc = g.Field<DateTime?>("d_prot_inc");
 			return les;
 		}
 		public static void AddToList(DataRow r, List<LES> all)
@@ -99,7 +100,7 @@ namespace EPFD_Static
 				{
 					Bdwdth = r.GetDecimal("bdwdth").Value,
 					GrpID = r.Field<int>("grp_id"),
-					DateRcv = r.IsNull("d_prot_eff") ? (r.IsNull("grp.d_rcv") ? les.NoticeDRcv.Value : r.Field<DateTime>("grp.d_rcv")) : r.Field<DateTime>("d_prot_eff"),
+					DateRcv = r.IsNull("d_prot_eff") ? (r.IsNull("d_rcv") ? les.NoticeDRcv.Value : r.Field<DateTime>("d_rcv")) : r.Field<DateTime>("d_prot_eff"),
 					FreqMin = r.Field<double>("freq_min"),
 					FreqMax = r.Field<double>("freq_max")
 				};
@@ -367,6 +368,91 @@ namespace EPFD_Static
 	public class NGLimits
 	{
 		public List<Limit> Limits { get; set; }
+
+		/// <summary>
+		/// Reads, through the limits library, the 9.7A and 9.7B limits that apply to each frequency
+		/// group of the notice (downlink for emissions, uplink for receptions), at the lowest
+		/// operating height of its orbits and the group's date of receipt. A database that cannot
+		/// be opened is Fatal; a group the library cannot examine, or no limit at all, is
+		/// CanContinue.
+		/// </summary>
+		public ValidationFlags Read(int ntcId, string limitsDb, List<Freq> freqs, NGOrbits orbits, out string result)
+		{
+			ValidationFlags flags = ValidationFlags.Ok;
+			List<string> listMessages = new List<string>();
+			Limits = new List<Limit>();
+
+			int status;
+			try
+			{
+				status = DB.Bridge.LimitsOpen(limitsDb);
+			}
+			catch (Exception e)
+			{
+				status = -1;
+				listMessages.Add(e.Message);
+			}
+			if (status != 0)
+			{
+				listMessages.Insert(0, "Error opening the EPFD limits database " + limitsDb + ".");
+				result = string.Join(Environment.NewLine, listMessages);
+				return ValidationFlags.Fatal;
+			}
+
+			try
+			{
+				double opHeight = orbits.Orbits.Any() ? orbits.Orbits.Min(r => r.MinOperatingHeight) : 0;
+				foreach (Freq freq in freqs)
+				{
+					LimitsDirectionType link = freq.EmiRcp == "E" ? LimitsDirectionType.EPFD_DN : LimitsDirectionType.EPFD_UP;
+					foreach (LimitsExamType exam in new[] { LimitsExamType.EPFD_97A, LimitsExamType.EPFD_97B })
+					{
+						// The assignment is given by its centre (MHz) and its width (kHz).
+						status = DB.Bridge.LimitsExtract((int)exam, (int)link, "FSS", (freq.FreqMin + freq.FreqMax) / 2,
+							(freq.FreqMax - freq.FreqMin) * 1000, opHeight, uint.Parse(freq.DateRcv.ToString("yyyyMMdd")), out JArray exams);
+						if (status != 0)
+						{
+							listMessages.Add(string.Format("Limits of group {0} ({1}) cannot be read, status {2}.", freq.GrpID, exam, status));
+							flags = ValidationFlags.CanContinue;
+							continue;
+						}
+						foreach (JToken e in exams)
+						{
+							// The library gives the band in GHz.
+							double regMin = (double)e["freq_min"] * 1000, regMax = (double)e["freq_max"] * 1000;
+							Limits.Add(new Limit
+							{
+								Exam = exam,
+								Direction = link,
+								GrpID = freq.GrpID,
+								RegFreq_min = regMin,
+								RegFreq_max = regMax,
+								Freq_min = Math.Max(freq.FreqMin, regMin),
+								Freq_max = Math.Min(freq.FreqMax, regMax),
+								RefBW = (double)e["rf_band_wdth"],
+								RrRef = (string)e["ref_rr"],
+								Rf_diam = (double)e["rf_diam"],
+								Points = e["limits"].Select(p => new LimitPoint { Perc = (double)p["time_percent"], EPFD = (double)p["epfd"] }).ToList()
+							});
+						}
+					}
+				}
+			}
+			finally
+			{
+				DB.Bridge.LimitsClose();
+			}
+
+			if (!Limits.Any())
+			{
+				listMessages.Add("No EPFD limit applies to the frequency assignments of notice " + ntcId + ".");
+				flags = ValidationFlags.CanContinue;
+			}
+			result = string.Join(Environment.NewLine, listMessages);
+			if (string.IsNullOrEmpty(result))
+				result = "EPFD limits are read successfully from " + limitsDb + ".";
+			return flags;
+		}
 	}
 
 	public class Mask

@@ -14,6 +14,7 @@ namespace EPFD_Static
     {
         EarthBasedAlpha = 0,
         SpaceStationBased = 1,
+        None = 2,
     }
 
     /// <summary>

@@ -15,7 +15,10 @@ namespace EPFD_Static
     {
         EPFD_DN = 1,
         EPFD_UP = 2,
-        EPFD_IS = 3
+        EPFD_IS = 3,
+        // Directions of the EIRP masks (earth station and space station); no limit link uses them.
+        EPFD_UP_SS = 4,
+        EPFD_UP_ES = 5
     }
 
 

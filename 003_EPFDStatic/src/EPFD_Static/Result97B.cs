@@ -149,7 +149,7 @@ namespace EPFD_Static
     internal void AddS1714(double freq_min, double freq_max, int exiGrpID, int exiNtcID, double excess)
     {
       // Once a freq group (FxS) is identified to Exceed S1714, it must stay until the end
-      var o = excess > 0 ? Outcome97B.S1714Exceeded : Outcome97B.S1714Passed;
+      var o = excess > 0 ? Outcome97B.S1714Exceeded : Outcome97B.S1714Notexceeded;
       // Strict bounds: bands that only touch, e.g. 10.7–12.75 and 12.75–13.25, do not overlap.
       var FXSs =  FOReqs.Where(r => r.FreqMin < freq_max && r.FreqMax > freq_min);
       // Only updates groups and notices already recorded by AddAffected; nothing new is added
@@ -176,6 +176,14 @@ namespace EPFD_Static
     }
 
     /// <summary>
+    /// The administration of an affecting notice, looked up among the notices examined.
+    /// </summary>
+    protected virtual AdmOrg AdmOrgOf(int ntcId)
+    {
+      return AllLES.First(r => r.NoticeID == ntcId).AdmOrg;
+    }
+
+    /// <summary>
     /// 1. This function will finalise the results of the study
     /// affected groups, affected administrations and affected notices
     /// 2. AllLES past this point holds affected notices only
@@ -188,7 +196,7 @@ namespace EPFD_Static
         foreach (var ntc in FXs.ExiNoticesAffecting)
         {
           // Fetch the corresponding admin for the notice
-          var adm = AllLES.First(r => r.NoticeID == ntc.Key).AdmOrg;
+          var adm = AdmOrgOf(ntc.Key);
 
           // Add affecting group/net
           if (ntc.Value == Outcome97B.S1714Exceeded || ntc.Value == Outcome97B.Overlap)

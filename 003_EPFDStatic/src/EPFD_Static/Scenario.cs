@@ -8,13 +8,15 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
-using EPFD_Static.ExtensionMethods;
-using EPFD_Static.MaskUtils;
+using ExtensionMethods;
+using MaskUtils;
 using Microsoft.Win32;
 using Novacode;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
 using radprop;
+using ExcZoneMethod = EPFD_Static.ExclusionMethod;
+using Border = Novacode.Border;
 
 namespace EPFD_Static
 {
@@ -2802,7 +2804,7 @@ namespace EPFD_Static
 
                 var incFreq = new AffFreq
                 {
-                    Bdwdth = MathEx.GetDecimal(inc, "bdwdth").Value,
+                    Bdwdth = inc.GetDecimal("bdwdth").Value,
                     BeamName = inc.Field<string>("beam_name"),
                     EmiRcp = inc.Field<string>("emi_rcp"),
                     GrpID = inc.Field<int>("grp_id"),

@@ -67,6 +67,17 @@ namespace ExtensionMethods
         }
 
         /// <summary>
+        /// Null covers both a missing column and DBNull; an integer or decimal value is widened to
+        /// decimal.
+        /// </summary>
+        public static decimal? GetDecimal(this DataRow dr, string column)
+        {
+            if (!dr.Table.Columns.Contains(column)) return null;
+            if (dr.IsNull(column)) return null;
+            return Convert.ToDecimal(dr[column]);
+        }
+
+        /// <summary>
         /// Returns null for a missing column and does not write the result back into the row.
         /// </summary>
         public static string AppendWithSpace(this DataRow dr, string column, string addstr)

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Services {
+namespace EPFD_Static.Services {
     public sealed class FileService {
         public Stream ReadFile(string defaultExtension, string filter, string title, bool multiselect) {
             var openFileDialog = new Microsoft.Win32.OpenFileDialog

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Threading;
 
-namespace Services {
+namespace EPFD_Static.Services {
     public abstract class ViewModelBase : INotifyPropertyChanged {
         public SynchronizationContext uiSynchronizationContext;
 
