@@ -1,6 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using EPFD_Static;
+using Xunit;
+
+// One bridge process and one native limits connection serve every test, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EPFD.Tests
 {
@@ -22,6 +27,16 @@ namespace EPFD.Tests
                 if (p.ExitCode != 0) throw new InvalidOperationException(sqlFile + ": " + err);
             }
             return db;
+        }
+
+        /// <summary>The program's own bridge client, started once as DB.Init starts it.</summary>
+        public static BridgeClient Bridge
+        {
+            get
+            {
+                if (!BridgeClient.Start(out string error)) throw new InvalidOperationException(error);
+                return BridgeClient.Instance;
+            }
         }
     }
 }
