@@ -29,6 +29,15 @@ namespace EPFD.Tests
             return db;
         }
 
+        /// <summary>Runs statements on a test database, through the bridge.</summary>
+        public static string Exec(string db, string sql)
+        {
+            Bridge.OpenConnection(db, "edit");
+            try { Bridge.Execute("edit", sql); }
+            finally { Bridge.CloseConnection("edit"); }
+            return db;
+        }
+
         /// <summary>The program's own bridge client, started once as DB.Init starts it.</summary>
         public static BridgeClient Bridge
         {
