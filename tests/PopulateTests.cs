@@ -20,6 +20,12 @@ namespace EPFD.Tests
         private static readonly string MasksDb = TestDb.Make("masks.sql");
         private static readonly string LimitsDb = TestDb.Make("EPFD_limits_RES85.sql");
 
+        /// <summary>The bridge runs, as DB.Init starts it when the program opens.</summary>
+        public PopulateTests()
+        {
+            Assert.NotNull(TestDb.Bridge);
+        }
+
         private static Dictionary<int, MaskData> ExtractMasks()
         {
             var masks = new Dictionary<int, MaskData>();
