@@ -55,10 +55,10 @@ namespace EPFD.Tests
         [Fact]
         public void QueryReturnsTheJetTypesOfTheColumns()
         {
-            var r = Send("query", new { file = TestDb.Make("bridge.sql"), sql = "SELECT s, l, f, d, dt, txt, Max(t.f) AS MaxOff, STR(l) + ' ' + txt AS descr, txt FROM t GROUP BY s, l, f, d, dt, txt ORDER BY s" });
+            var r = Send("query", new { file = TestDb.Make("bridge.sql"), sql = "SELECT s, l, f, d, dt, txt, Max(t.f) AS MaxOff, STR(l) + ' ' + txt AS descr, txt, [f]*1000 AS [fk], True AS b FROM t GROUP BY s, l, f, d, dt, txt ORDER BY s" });
             Assert.True((bool)r["ok"]);
-            Assert.Equal(new[] { "Int16", "Int32", "Single", "Double", "DateTime", "String", "Single", "String", "String" }, r["types"].Values<string>());
-            Assert.Equal(new[] { "s", "l", "f", "d", "dt", "txt", "MaxOff", "descr", "txt1" }, r["columns"].Values<string>());
+            Assert.Equal(new[] { "Int16", "Int32", "Single", "Double", "DateTime", "String", "Single", "String", "String", "Double", "Boolean" }, r["types"].Values<string>());
+            Assert.Equal(new[] { "s", "l", "f", "d", "dt", "txt", "MaxOff", "descr", "txt1", "fk", "b" }, r["columns"].Values<string>());
             var row = (JArray)r["rows"][0];
             Assert.Equal((70000, 1.5, new DateTime(2020, 5, 1), " 70000 a"), ((int)row[1], (double)row[2], (DateTime)row[4], (string)row[7]));
             Assert.Equal(JTokenType.Null, r["rows"][1][3].Type);

@@ -112,12 +112,9 @@ namespace System.Data.OleDb
 
         public object ExecuteScalar()
         {
-            using (var cmd = Build())
-            using (var reader = cmd.ExecuteReader())
-            {
-                if (!reader.Read()) return null;
-                return reader.IsDBNull(0) ? DBNull.Value : JetSql.Read(reader, 0, JetSql.ColumnType(_conn.Inner, _sql, reader, 0));
-            }
+            var table = new DataTable();
+            JetSql.Fill(_conn.Inner, _sql, Build(), table);
+            return table.Rows.Count == 0 ? null : table.Rows[0][0];
         }
 
         internal SqliteCommand Build()
@@ -150,32 +147,7 @@ namespace System.Data.OleDb
             _cmd = new OleDbCommand(sql, conn);
         }
 
-        public int Fill(DataTable dt)
-        {
-            using (var cmd = _cmd.Build())
-            using (var reader = cmd.ExecuteReader())
-            {
-                var types = new Type[reader.FieldCount];
-                for (int i = 0; i < reader.FieldCount; i++)
-                {
-                    types[i] = JetSql.ColumnType(_conn.Inner, _sql, reader, i);
-                    // Duplicate result names are made unique, as DbDataAdapter does: ctry, ctry1.
-                    string name = reader.GetName(i), unique = name;
-                    for (int n = 1; dt.Columns.Contains(unique); n++) unique = name + n;
-                    dt.Columns.Add(unique, types[i]);
-                }
-                int rows = 0;
-                while (reader.Read())
-                {
-                    var values = new object[reader.FieldCount];
-                    for (int i = 0; i < values.Length; i++)
-                        values[i] = reader.IsDBNull(i) ? DBNull.Value : JetSql.Read(reader, i, types[i]);
-                    dt.Rows.Add(values);
-                    rows++;
-                }
-                return rows;
-            }
-        }
+        public int Fill(DataTable dt) => JetSql.Fill(_conn.Inner, _sql, _cmd.Build(), dt);
 
         public void Dispose() { }
     }
@@ -215,16 +187,48 @@ namespace System.Data.OleDb
             return sb.ToString();
         }
 
-        /// <summary>The CLR type of result column i, from its declared Jet type.</summary>
-        public static Type ColumnType(SqliteConnection conn, string sql, SqliteDataReader reader, int i)
+        /// <summary>
+        /// Runs the command and fills the table. The column types follow the declared Jet types;
+        /// an expression takes the type of its column for Max/Min, Boolean for True/False, else
+        /// the type of its first value.
+        /// </summary>
+        public static int Fill(SqliteConnection conn, string sql, SqliteCommand cmd, DataTable dt)
         {
-            string decl = null;
-            try { decl = reader.GetDataTypeName(i); } catch { }
-            string name = reader.GetName(i);
+            using (cmd)
+            using (var reader = cmd.ExecuteReader())
+            {
+                var schema = reader.GetSchemaTable();
+                var rows = new List<object[]>();
+                while (reader.Read())
+                {
+                    var values = new object[reader.FieldCount];
+                    reader.GetValues(values);
+                    rows.Add(values);
+                }
+                var types = new Type[reader.FieldCount];
+                for (int i = 0; i < types.Length; i++)
+                {
+                    string name = reader.GetName(i);
+                    bool isColumn = !string.IsNullOrEmpty(schema.Rows[i]["BaseTableName"] as string);
+                    types[i] = ColumnType(conn, sql, name, isColumn ? reader.GetDataTypeName(i) : null,
+                        rows.Select(r => r[i]).FirstOrDefault(v => v != DBNull.Value));
+                    // Duplicate result names are made unique, as DbDataAdapter does: ctry, ctry1.
+                    string unique = name;
+                    for (int n = 1; dt.Columns.Contains(unique); n++) unique = name + n;
+                    dt.Columns.Add(unique, types[i]);
+                }
+                foreach (var values in rows)
+                    dt.Rows.Add(values.Select((v, i) => v == DBNull.Value ? v : Convert(v, types[i])).ToArray());
+                return rows.Count;
+            }
+        }
+
+        private static Type ColumnType(SqliteConnection conn, string sql, string name, string decl, object first)
+        {
             var agg = Aggregate.Matches(sql).Cast<Match>().FirstOrDefault(m => m.Groups[3].Value.Equals(name, StringComparison.OrdinalIgnoreCase));
             if (agg != null)
-                decl = DeclaredType(conn, agg.Groups[1].Value, agg.Groups[2].Value) ?? decl;
-            else if (BoolColumn.Matches(sql).Cast<Match>().Any(m => m.Groups[1].Value.Equals(name, StringComparison.OrdinalIgnoreCase)))
+                decl = DeclaredType(conn, agg.Groups[1].Value, agg.Groups[2].Value);
+            else if (decl == null && BoolColumn.Matches(sql).Cast<Match>().Any(m => m.Groups[1].Value.Equals(name, StringComparison.OrdinalIgnoreCase)))
                 return typeof(bool);
             switch ((decl ?? "").ToUpperInvariant().Split('(')[0].Trim())
             {
@@ -238,13 +242,10 @@ namespace System.Data.OleDb
                 case "BYTE": return typeof(byte);
                 case "TEXT": case "CHAR": case "VARCHAR": case "MEMO": case "LONGTEXT": case "STRING": return typeof(string);
             }
-            // An expression without a declared type: the type of its value.
-            switch (reader.IsDBNull(i) ? "" : reader.GetFieldType(i).Name)
-            {
-                case "Int64": return typeof(int);
-                case "Double": return typeof(double);
-                default: return typeof(string);
-            }
+            // An expression: the type of its value. Jet counts and sums of integers are Long.
+            if (first is long) return typeof(int);
+            if (first is double) return typeof(double);
+            return typeof(string);
         }
 
         private static string DeclaredType(SqliteConnection conn, string table, string column)
@@ -264,12 +265,12 @@ namespace System.Data.OleDb
             return null;
         }
 
-        public static object Read(SqliteDataReader reader, int i, Type type)
+        private static object Convert(object v, Type type)
         {
-            if (type == typeof(DateTime)) return reader.GetDateTime(i);
-            if (type == typeof(bool)) return reader.GetInt64(i) != 0;
-            if (type == typeof(string)) return reader.GetValue(i) is byte[] b ? Encoding.UTF8.GetString(b) : Convert.ToString(reader.GetValue(i), CultureInfo.InvariantCulture);
-            return Convert.ChangeType(reader.GetValue(i), type, CultureInfo.InvariantCulture);
+            if (type == typeof(DateTime)) return v is string text ? DateTime.Parse(text, CultureInfo.InvariantCulture) : System.Convert.ToDateTime(v, CultureInfo.InvariantCulture);
+            if (type == typeof(bool)) return System.Convert.ToInt64(v, CultureInfo.InvariantCulture) != 0;
+            if (type == typeof(string)) return v is byte[] b ? Encoding.UTF8.GetString(b) : System.Convert.ToString(v, CultureInfo.InvariantCulture);
+            return System.Convert.ChangeType(v, type, CultureInfo.InvariantCulture);
         }
     }
 }
