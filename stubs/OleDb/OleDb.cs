@@ -113,11 +113,13 @@ namespace System.Data.OleDb
         public object ExecuteScalar()
         {
             var table = new DataTable();
-            JetSql.Fill(_conn.Inner, _sql, Build(), table);
+            Fill(table);
             return table.Rows.Count == 0 ? null : table.Rows[0][0];
         }
 
-        internal SqliteCommand Build()
+        internal int Fill(DataTable dt) => JetSql.Fill(_conn.Inner, _sql, Build(), dt);
+
+        private SqliteCommand Build()
         {
             var cmd = _conn.Inner.CreateCommand();
             cmd.Transaction = _tx?.Inner;
@@ -137,17 +139,13 @@ namespace System.Data.OleDb
     public class OleDbDataAdapter : IDisposable
     {
         private readonly OleDbCommand _cmd;
-        private readonly OleDbConnection _conn;
-        private readonly string _sql;
 
         public OleDbDataAdapter(string sql, OleDbConnection conn)
         {
-            _sql = sql;
-            _conn = conn;
             _cmd = new OleDbCommand(sql, conn);
         }
 
-        public int Fill(DataTable dt) => JetSql.Fill(_conn.Inner, _sql, _cmd.Build(), dt);
+        public int Fill(DataTable dt) => _cmd.Fill(dt);
 
         public void Dispose() { }
     }
