@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Resources;
 using System.Threading;
+using System.Xml.Linq;
 using EPFD_Static;
 using Xunit;
 
@@ -59,6 +62,20 @@ namespace EPFD.Tests
             Assert.Equal("1.8.2.0", news.Version);
             news.DecreaseVersionDisplayed();
             Assert.Equal(("1.8.0.0", " - First release supporting SNS v10. Improved cut off latitude detection"), (news.Version, news.Revisions));
+        }
+
+        [Fact]
+        public void TheStartOpensAWindowTheBuildCompiled()
+        {
+            // WPF looks the StartupUri up among the compiled views, by path from the project's root.
+            string startup = (string)XDocument.Load(Path.Combine(AppContext.BaseDirectory, "data", "App.xaml")).Root.Attribute("StartupUri");
+            var views = new List<string>();
+            using (var reader = new ResourceReader(typeof(MainWindowsViewModel).Assembly.GetManifestResourceStream("EPFD Static.g.resources")))
+            {
+                var entry = reader.GetEnumerator();
+                while (entry.MoveNext()) views.Add((string)entry.Key);
+            }
+            Assert.Contains(Path.ChangeExtension(startup, ".baml").ToLowerInvariant(), views);
         }
     }
 }

@@ -1630,6 +1630,9 @@ namespace EPFD_Static
                 vm.Update($"\tWriting affected network table...");
                 WriteTrAffNtw97A("97a_out");
 
+                vm.Update($"\tWriting affected network table for each group...");
+                WriteGrpAffNtw97A("97a_out");
+
                 DB.Bridge.CloseConnection("97a_out");
             }
             catch (Exception)
@@ -2857,7 +2860,7 @@ namespace EPFD_Static
         private void WriteGrpAffNtw(string connId)
         {
             var tmpAffNet = new Dictionary<int, List<int>>();
-            const string service = "9.7B";
+            var service = _is941 ? "9.41" : "9.7B";
             var stnClass = "";
             var rec = 1;
             try
