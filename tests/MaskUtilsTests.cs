@@ -1,6 +1,7 @@
 extern alias lib;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Xunit;
 using Lib = lib::MaskUtils;
@@ -31,6 +32,9 @@ namespace EPFD.Tests
             Assert.Equal((3, 12, 4000d), (es.maskID, es.ES_ID, es.refBW));
             Assert.Equal(new[] { 0d, 20 }, es.XML.eirp_mask_es.by_a[0].OffAxisTable.table);
             Assert.Equal(40d, es.GetEIRP(0, 10), 6);
+            string allStations = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(allStations, File.ReadAllText("data/eirp_es.xml").Replace(" ES_ID=\"12\"", ""));
+            Assert.Equal(-1, Lib.MaskUtils.ReadEiepEsMaskFile(allStations).ES_ID);
 
             var ss = Lib.MaskUtils.ReadEIRPSSMaskFile("data/eirp_ss.xml");
             Assert.Equal((4, 40d), (ss.maskID, ss.refBW));

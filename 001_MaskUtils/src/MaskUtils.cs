@@ -13,6 +13,12 @@ namespace MaskUtils
     /// </summary>
     public static class MaskUtils
     {
+        // One serializer per mask type: a serializer built with a root override makes a new
+        // assembly each time, which is never unloaded.
+        private static readonly XmlSerializer EsSerializer = new XmlSerializer(typeof(EirpEs), new XmlRootAttribute("satellite_system"));
+        private static readonly XmlSerializer SsSerializer = new XmlSerializer(typeof(xml_EIRPSS), new XmlRootAttribute("satellite_system"));
+        private static readonly XmlSerializer PfdSerializer = new XmlSerializer(typeof(xml_PFD), new XmlRootAttribute("satellite_system"));
+
         /// <summary>
         /// Reads EIRP Mask file from Earth station
         /// </summary>
@@ -23,8 +29,7 @@ namespace MaskUtils
             MaskEIRPEarth esMask = new MaskEIRPEarth();
             using (StreamReader streamReader = new StreamReader(file))
             {
-                XmlSerializer xmlSerializer = new XmlSerializer(typeof(EirpEs), new XmlRootAttribute("satellite_system"));
-                esMask.XML = (EirpEs)xmlSerializer.Deserialize(streamReader);
+                esMask.XML = (EirpEs)EsSerializer.Deserialize(streamReader);
             }
 
             esMask.maskID = esMask.XML.eirp_mask_es.mask_id;
@@ -70,8 +75,7 @@ namespace MaskUtils
 
             using (StreamReader streamReader = new StreamReader(file))
             {
-                XmlSerializer xmlSerializer = new XmlSerializer(typeof(xml_EIRPSS), new XmlRootAttribute("satellite_system"));
-                ssMask.XML = (xml_EIRPSS)xmlSerializer.Deserialize(streamReader);
+                ssMask.XML = (xml_EIRPSS)SsSerializer.Deserialize(streamReader);
             }
 
             ssMask.maskID = ssMask.XML.eirp_mask_ss.mask_id;
@@ -110,8 +114,7 @@ namespace MaskUtils
 
             using (StreamReader streamReader = new StreamReader(file))
             {
-                XmlSerializer xmlSerializer = new XmlSerializer(typeof(xml_PFD), new XmlRootAttribute("satellite_system"));
-                pfdMask.XML = (xml_PFD)xmlSerializer.Deserialize(streamReader);
+                pfdMask.XML = (xml_PFD)PfdSerializer.Deserialize(streamReader);
             }
 
             pfdMask.maskID = pfdMask.XML.pfd_mask.mask_id;
@@ -213,8 +216,9 @@ namespace MaskUtils
 
         [XmlAttributeAttribute()]
         public string d_name;
+        // Stays -1, all Earth stations, when the file has no ES_ID.
         [XmlAttributeAttribute()]
-        public int ES_ID;
+        public int ES_ID = -1;
         [XmlAttributeAttribute()]
         public double min_elev;
 

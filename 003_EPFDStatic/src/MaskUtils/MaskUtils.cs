@@ -3,15 +3,18 @@ using System.Xml.Serialization;
 
 namespace MaskUtils {
     public static class MaskUtils {
+        // Built once: a serializer with a root override makes a new assembly each time, which is
+        // never unloaded.
+        private static readonly XmlSerializer Serializer =
+            new XmlSerializer(typeof(xml_PFD), new XmlRootAttribute("satellite_system"));
+
         /// <summary>
         /// Reads a mask XML. XML lists are sorted into <see cref="MaskTable" />s for interpolation.
         /// </summary>
         public static MaskPFD ReadPFDMaskFile(string file) {
             var pfd = new MaskPFD();
             using (var reader = new StreamReader(file)) {
-                var serializer =
-                    new XmlSerializer(typeof(xml_PFD), new XmlRootAttribute("satellite_system"));
-                pfd.XML = (xml_PFD) serializer.Deserialize(reader);
+                pfd.XML = (xml_PFD) Serializer.Deserialize(reader);
             }
 
             pfd.maskID = pfd.XML.pfd_mask.mask_id;
