@@ -32,8 +32,8 @@ namespace EPFD_Static
 
         public override bool Equals(object obj)
         {
-            // Any two instances with empty Adm count as equal even if Org differs; their hash
-            // codes can still differ by Org.
+            // Any two instances with empty Adm count as equal even if Org differs, and share one
+            // hash code.
             if (obj != null && string.IsNullOrEmpty(Adm) && string.IsNullOrEmpty((obj as AdmOrg).Adm))
                 return true;
             return Equals(obj as AdmOrg);
@@ -51,6 +51,7 @@ namespace EPFD_Static
         public override int GetHashCode()
         {
             var hashCode = -1832387488;
+            if (IsNull) return hashCode;
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Adm);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Org);
             return hashCode;
@@ -59,7 +60,7 @@ namespace EPFD_Static
         /// <summary>
         /// Sorts by administration only, so two entries differing only in Org compare as 0.
         /// </summary>
-        public int CompareTo(AdmOrg other) => Adm.CompareTo(other.Adm);
+        public int CompareTo(AdmOrg other) => string.Compare(Adm, other.Adm);
 
         public static bool operator ==(AdmOrg left, AdmOrg right) => EqualityComparer<AdmOrg>.Default.Equals(left, right);
 

@@ -337,11 +337,13 @@ namespace EPFD_Static
     {
       CancelTask();
       mwvm.Update("Updating...");
+      // Only the input pending at the start is cleared; one typed while Populate runs stays.
+      var pending = timerSender;
       popTask = Task.Factory.StartNew(() =>
       {
         scenario.Populate(ts.Token, mwvm);
 
-        timerSender = null;
+        Interlocked.CompareExchange(ref timerSender, null, pending);
       });
       // Pumps the dispatcher at background priority until Populate finishes, so the window keeps
       // redrawing while this method still waits. Start97BAnalysis relies on that wait to read

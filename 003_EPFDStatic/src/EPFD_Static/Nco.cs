@@ -68,8 +68,9 @@ namespace EPFD_Static
         /// </summary>
         public int Value(float lat)
         {
-            //We'll use the last coordinate set almost everytime
-            if (last != null && last.LatFr <= lat && last.LatTo >= lat)
+            //We'll use the last coordinate set almost everytime; a latitude on its lower boundary
+            //may belong to an earlier band, so that one is looked up
+            if (last != null && last.LatFr < lat && last.LatTo >= lat)
                 return last.Nco;
 
             // Linear scan over the sorted list; the cached band avoids it for runs of nearby

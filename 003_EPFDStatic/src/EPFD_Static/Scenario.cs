@@ -207,12 +207,10 @@ namespace EPFD_Static
             // The arguments follow the AlphaDelta mask layout: latitude, alpha, delta longitude.
             r.PFD = m.PFD.GetPFD(r.SSPLat, r.Alphai, r.deltaLong);
 
-            // When the mask gives no reference bandwidth, this branch assigns 40 to the mask
-            // itself. r.MaskBW is not set here, so the EPFD below uses whatever r.MaskBW held
-            // before.
+            // When the mask gives no reference bandwidth, the mask bandwidth is taken as 40 kHz.
             if (m.RefBW == null)
             {
-                m.RefBW = 40;
+                r.MaskBW = 40;
             }
             else r.MaskBW = m.RefBW.Value;
 
@@ -655,11 +653,10 @@ namespace EPFD_Static
 
             r.PFD = m.PFD.GetPFD(r.SSPLat, r.Alphai, r.deltaLong);
 
-            // As in Rev.0 AlphaDelta, a missing RefBW is written onto the shared MaskData object,
-            // which later results for the same mask will see.
+            // As in Rev.0 AlphaDelta, a missing RefBW gives a mask bandwidth of 40 kHz.
             if (m.RefBW == null)
             {
-                m.RefBW = 40;
+                r.MaskBW = 40;
             }
             else r.MaskBW = m.RefBW.Value;
             r.EPFD = r.PFD + 10 * Math.Log10(r.RefBW / r.MaskBW);
@@ -1003,7 +1000,8 @@ namespace EPFD_Static
             r.SSPLon = r.SSPLon.toDeg();
             r.GSOLat = is1.toDeg();
             r.deltaLong = r.deltaLong.toDeg();
-            r.PFD = m.PFD.GetPFD(r.SSPLat, r.ExclusionZone, r.deltaLong);
+            // Alpha is the computed minimum offset angle, as no exclusion zone is stated.
+            r.PFD = m.PFD.GetPFD(r.SSPLat, r.OffBoreAngle, r.deltaLong);
             if (!m.RefBW.HasValue)
             {
                 r.MaskBW = 40;
@@ -1412,7 +1410,7 @@ namespace EPFD_Static
 
             if (m.RefBW == null)
             {
-                m.RefBW = 40;
+                r.MaskBW = 40;
             }
             else r.MaskBW = m.RefBW.Value;
             r.EPFD = r.PFD + 10 * Math.Log10(r.RefBW / r.MaskBW);
@@ -2311,9 +2309,11 @@ namespace EPFD_Static
 
                 if (vm.MethodToUse.Equals("S1714 Rev.0"))
                 {
-                    // When every LES was exceeded, or none is free of requirements, the table and
-                    // all paragraphs other than paragraph 0 are removed.
-                    if (Res97B.AllLES.Count == velviewList.Count || externalList.Count==0)
+                    // When every LES was exceeded, or none is free of requirements and not all of
+                    // them only overlap, the table and all paragraphs other than paragraph 0 are
+                    // removed.
+                    if (Res97B.AllLES.Count == velviewList.Count ||
+                        externalList.Count == 0 && toCheck.Count < Res97B.AllLES.Count)
                     {
                         // The paragraph indices assume the layout of NoteTemplate.docx. Removing
                         // in descending order keeps each remaining index pointing at the original
@@ -2444,7 +2444,7 @@ namespace EPFD_Static
             }
 
             var setOutputFolder = string.IsNullOrEmpty(UserOutputFolder)
-                ? Path.GetFullPath(ExamFileSrs)
+                ? Path.GetDirectoryName(Path.GetFullPath(ExamFileSrs))
                 : UserOutputFolder;
             if (!string.IsNullOrEmpty(SrsDb) && !vm.DoNotUseSrs)
             {
@@ -2467,8 +2467,7 @@ namespace EPFD_Static
 
             try
             {
-                // An exception here is only shown, and processing continues with the LES list as
-                // it stands.
+                // An exception here is shown, and the run stops.
                 if (!FreqOverlap(isRun97A, vm.DoNotUseSrs, ExamFileSrs))
                 {
                     vm.Update($"No incoming groups are found for Notice ID {NoticeIdInSrs} in SRS_ALL database. Aborting.");
@@ -2478,6 +2477,7 @@ namespace EPFD_Static
             catch (Exception e)
             {
                 MessageBox.Show("Problem running overlap analysis " + e.Message);
+                return;
             }
 
             var pfdNotAllowed = CheckPfdMasks(vm);
@@ -3391,12 +3391,12 @@ namespace EPFD_Static
                     }
                 }
 
-                if (results != null && results.Any())
+                // A LES where no case applied to any geometry has only results with an empty Type,
+                // and no sheet to write.
+                if (results != null && results.Any(r => !string.IsNullOrEmpty(r.Type)))
                 {
                     if (vm.SaveOnlyWorstCase)
                     {
-                        // First throws if every result has an empty Type, which happens when no
-                        // case applied to any geometry of this LES.
                         var worstResults = results.Where(r => !string.IsNullOrEmpty(r.Type))
                             .OrderByDescending(r => r.Excess).First();
                         // With worst set to true, a new name is returned without a numeric suffix.
