@@ -510,7 +510,7 @@ namespace MaskUtils
         /// </summary>
         public List<double> table;
         /// <summary>
-        /// indicates if the table is symetric
+        /// indicates if the table is symmetric
         /// </summary>
         public bool isSymetric;
         private bool isIncrementConstant;
@@ -612,12 +612,12 @@ namespace MaskUtils
 
             // At the last entry the upper point is the same as the lower point. LinearB then
             // returns the value clamped, without extrapolating.
-            var index0 = index + 1;
-            if (index0 >= table.Count)
-                index0 = table.Count - 1;
+            var nextIndex = index + 1;
+            if (nextIndex >= table.Count)
+                nextIndex = table.Count - 1;
 
-            upperValue = table[index0];
-            upperIndex = index0;
+            upperValue = table[nextIndex];
+            upperIndex = nextIndex;
 
         }
 
@@ -631,21 +631,21 @@ namespace MaskUtils
             // fewer than 2 entries the step stays at double.MaxValue while the table counts as
             // constant. FindIndexLinear then gives 0.
             isIncrementConstant = true;
-            var tempIncrement = double.MaxValue;
+            var firstStep = double.MaxValue;
             for (int i = 0; i < table.Count; i++)
             {
                 // At i == 0 the entry is compared with itself, so the gap is 0. Only i >= 1 sets
                 // or checks the step.
-                var temp2 = Math.Round(Math.Abs(table[i] - table[i == 0 ? i : i - 1]), 3, MidpointRounding.AwayFromZero);
+                var step = Math.Round(Math.Abs(table[i] - table[i == 0 ? i : i - 1]), 3, MidpointRounding.AwayFromZero);
                 if (i == 1)
-                    tempIncrement = temp2;
+                    firstStep = step;
                 else if (isIncrementConstant && i > 1)
                 {
-                    isIncrementConstant &= tempIncrement == temp2;
+                    isIncrementConstant &= firstStep == step;
                 }
             }
 
-            this.increment = tempIncrement;
+            this.increment = firstStep;
             isSymetric = IsSymmetric();
         }
 
@@ -655,21 +655,21 @@ namespace MaskUtils
         /// <returns></returns>
         private bool IsSymmetric()
         {
-            bool symetric = true;
+            bool symmetric = true;
 
-            if (symetric && table.Count > 1)
+            if (symmetric && table.Count > 1)
             {
                 for (int i = 0; i < table.Count / 2; i++)
                 {
                     // Checks only absolute values mirrored from both ends, so {-10,0,10} counts as
                     // symmetric. The middle entry of an odd-length table is never checked. Empty
                     // and one-entry tables count as symmetric.
-                    symetric = (Math.Abs(table[i]) == Math.Abs(table[table.Count - 1 - i]));
-                    if (!symetric)
+                    symmetric = (Math.Abs(table[i]) == Math.Abs(table[table.Count - 1 - i]));
+                    if (!symmetric)
                         break;
                 }
             }
-            return symetric;
+            return symmetric;
         }
     }
 
@@ -746,7 +746,7 @@ namespace MaskUtils
             var tempPfd_a_b_alphaLower = XML.pfd_mask.by_a[latIndex].by_b[LowerAlphaXAzIndex].pfd[LowerDeltaLonElIndex].Value;
             var tempPfd_a_b_alphaLower2 = XML.pfd_mask.by_a[latIndex].by_b[LowerAlphaXAzIndex].pfd[UpperDeltaLonElIndex].Value;
 
-            var tempPfdLower = Helper.LinearB(DeltaLonEl, LowerDeltaLonElValue, tempPfd_a_b_alphaLower,
+            var pfdAtLowerB = Helper.LinearB(DeltaLonEl, LowerDeltaLonElValue, tempPfd_a_b_alphaLower,
                                      UpperDeltaLonElValue, tempPfd_a_b_alphaLower2);
 
 
@@ -755,12 +755,12 @@ namespace MaskUtils
             var tempPfd_a_b_alphaUpper = XML.pfd_mask.by_a[latIndex].by_b[UpperAlphaXAzIndex].pfd[LowerDeltaLonElIndex].Value;
             var tempPfd_a_b_alphaUpper2 = XML.pfd_mask.by_a[latIndex].by_b[UpperAlphaXAzIndex].pfd[UpperDeltaLonElIndex].Value;
 
-            var tempPFDUpper = Helper.LinearB(DeltaLonEl, LowerDeltaLonElValue, tempPfd_a_b_alphaUpper,
+            var pfdAtUpperB = Helper.LinearB(DeltaLonEl, LowerDeltaLonElValue, tempPfd_a_b_alphaUpper,
                                        UpperDeltaLonElValue, tempPfd_a_b_alphaUpper2);
 
             // Bilinear result: first along c in each b row, then along b between the two row
             // results. Values outside a grid are clamped to its edge.
-            return Helper.LinearB(AlphaXAz, LowerAlphaXAzValue, tempPfdLower, UpperAlphaXAzValue, tempPFDUpper);
+            return Helper.LinearB(AlphaXAz, LowerAlphaXAzValue, pfdAtLowerB, UpperAlphaXAzValue, pfdAtUpperB);
         }
 
         /// <summary>
@@ -799,51 +799,51 @@ namespace MaskUtils
         }
 
         /// <summary>
-        /// find the cut off latitude. Where the mask starts to repeat its max value
+        /// find the cut off latitude. Where the mask starts to repeat its lowest value
         /// </summary>
         public (List<Tuple<double, double>>,double) FindCutOffLatitude()
         {
-            //get max value and pairs of latitude
-            double maxValue = double.MaxValue;
+            //get the lowest value of the mask
+            double lowestValue = double.MaxValue;
             // OrderBy is deferred, so each foreach below sorts again. Both passes see the rows in
             // ascending latitude even if by_a was reordered later.
-            var tempXmlMask = this.XML.pfd_mask.by_a.OrderBy(r => r.a);
-            foreach (var by_a in tempXmlMask)
+            var rowsByLat = this.XML.pfd_mask.by_a.OrderBy(r => r.a);
+            foreach (var by_a in rowsByLat)
                 foreach (var by_b in by_a.by_b)
                 {
                     foreach (var by_b_c in by_b.pfd)
                     {
-                        if (by_b_c.Value < maxValue)
-                            maxValue = by_b_c.Value;
+                        if (by_b_c.Value < lowestValue)
+                            lowestValue = by_b_c.Value;
                     }
                 }
 
-            //find if max value repeats
+            //find where the lowest value repeats
             var cutoffLats = new List<Tuple<double, double>>();
 
             var lower = -90d;
             var upper = -90d;
             var repeatFlag = false;
 
-            foreach (var by_a in tempXmlMask)
+            foreach (var by_a in rowsByLat)
             {
-                var tempValue = double.MaxValue;
+                var rowLowest = double.MaxValue;
                 foreach (var by_b in by_a.by_b)
                 {
                     foreach (var by_b_c in by_b.pfd)
                     {
-                        if (by_b_c.Value < tempValue)
-                            tempValue = by_b_c.Value;
+                        if (by_b_c.Value < rowLowest)
+                            rowLowest = by_b_c.Value;
                     }
                 }
 
                 //check if value is repeated
-                if (repeatFlag && tempValue > maxValue)
+                if (repeatFlag && rowLowest > lowestValue)
                 {
                     cutoffLats.Add(new Tuple<double, double>(lower,by_a.a)); //range of latitude where is low level
                     repeatFlag = false;
                 }
-                else if (!repeatFlag && tempValue == maxValue)
+                else if (!repeatFlag && rowLowest == lowestValue)
                 {
                     // The range starts at the previous row's latitude, or at -90 if the first row
                     // already holds the minimum. So it spans from the last row above the level.
@@ -861,7 +861,7 @@ namespace MaskUtils
 
             // Returns the latitude ranges whose rows reach the mask's lowest value, together with
             // that value.
-            return (cutoffLats, maxValue);
+            return (cutoffLats, lowestValue);
         }
 
         
@@ -872,19 +872,19 @@ namespace MaskUtils
         /// <returns></returns>
         public bool IsTableSymmetric(List<double> table)
         {
-            bool symertric = true;
+            bool symmetric = true;
 
-            if (symertric && table.Count > 1)
+            if (symmetric && table.Count > 1)
             {
                 for (int i = 0; i < table.Count / 2; i++)
                 {
-                    symertric = (Math.Abs(table[i]) == Math.Abs(table[table.Count - 1 - i]));
-                    if (!symertric)
+                    symmetric = (Math.Abs(table[i]) == Math.Abs(table[table.Count - 1 - i]));
+                    if (!symmetric)
                         break;
                 }
             }
 
-            return symertric;
+            return symmetric;
         }
         /// <summary>
         /// Check if a specific mask table is symmetric
