@@ -80,7 +80,6 @@ int EPFD_Limits_Extract_By_Examination(int examType, int link, EpfdServiceCode s
     char service[7];
     sqlite3_stmt *st, *pt;
     double half = freqBandwdth / 2000.0;
-    int status = EPFD_OKAY;
 
     release();
     *outArray = NULL;
@@ -151,5 +150,5 @@ int EPFD_Limits_Extract_By_Examination(int examType, int link, EpfdServiceCode s
     sqlite3_finalize(st);
     *outArray = answer;
     *outCount = answerCount;
-    return status;
+    return EPFD_OKAY;
 }
