@@ -11,8 +11,6 @@ namespace EPFD_Static
         /// </summary>
         public static double APERR_020V01(double phi, double gmax, double freqGhz)
         {
-            double gain;
-
             // X74 is D/λ from gmax; X75 its reciprocal λ/D.
             var X74 = Math.Pow(10, 0.05 * (gmax - 7.7));
             var X75 = 1 / X74;
@@ -108,9 +106,7 @@ namespace EPFD_Static
                 }
             }
 
-            gain = X676;
-
-            return gain;
+            return X676;
         }
     }
 }

@@ -6,8 +6,8 @@ namespace EPFD_Static
     /// </summary>
     internal static class BooleanBoxes
     {
-        public static readonly object TrueBox = (object)true;
-        public static readonly object FalseBox = (object)false;
+        public static readonly object TrueBox = true;
+        public static readonly object FalseBox = false;
 
         public static object Box(bool value)
         {

@@ -64,7 +64,7 @@ namespace EPFD_Static
             {
                 using (StreamReader reader = new StreamReader(path + "\\update_history.json"))
                 {
-                    versions = (List<VersionUpdateInfo>)JsonConvert.DeserializeObject<List<VersionUpdateInfo>>(reader.ReadToEnd());
+                    versions = JsonConvert.DeserializeObject<List<VersionUpdateInfo>>(reader.ReadToEnd());
                 }
 
             }

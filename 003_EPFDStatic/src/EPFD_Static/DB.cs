@@ -59,7 +59,7 @@ namespace EPFD_Static
                 return double.NaN;
             }
 
-            return (double)row.Field<short>("version_no") + (!row.IsNull("version_no_sub") ? (double)row.Field<short>("version_no_sub") * 0.1 : 0);
+            return row.Field<short>("version_no") + (!row.IsNull("version_no_sub") ? row.Field<short>("version_no_sub") * 0.1 : 0);
         }
 
         /// <summary>

@@ -96,7 +96,7 @@ namespace EPFD_Static
 				// Re-fetch so the frequency is added to the stored entry, not the freshly built
 				// duplicate.
 				les = all.First(row => row.NoticeID == les.NoticeID);
-				Freq freq1 = new Freq
+				Freq freq = new Freq
 				{
 					Bdwdth = r.GetDecimal("bdwdth").Value,
 					GrpID = r.Field<int>("grp_id"),
@@ -105,7 +105,7 @@ namespace EPFD_Static
 					FreqMax = r.Field<double>("freq_max")
 				};
 
-				les.Freqs.Add(freq1);
+				les.Freqs.Add(freq);
 			}
 			catch (Exception e)
 			{

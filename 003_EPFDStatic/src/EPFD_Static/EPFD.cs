@@ -150,8 +150,7 @@ namespace EPFD_Static
 				return y1;
 			// Equal bounds would divide by zero; y0 is returned instead.
 			if (x1 - x0 == 0) return y0;
-			double y = y0 + (x - x0) * (y1 - y0) / (x1 - x0);
-			return y;
+			return y0 + (x - x0) * (y1 - y0) / (x1 - x0);
 		}
 
 		/// <summary>

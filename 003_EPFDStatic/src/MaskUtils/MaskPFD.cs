@@ -12,7 +12,7 @@ namespace MaskUtils {
         /// <summary>Description levels: treat as same horizontal branch (avoid noisy cutoff splits).</summary>
         private const double FlatLatitudeToleranceDb = 0.01;
 
-        /// <summary>Step 3: interpolate along alpha/X and delta-lon/elevation at a fixed latitude row.</summary>
+        /// <summary>Interpolates along alpha/X and delta-lon/elevation at a fixed latitude row.</summary>
         private double InterpolatePfdAtLatIndex(int latIndex, double AlphaXAz, double DeltaLonEl) {
             // Relies on Build having sorted by_b and pfd in place, so table indices address these
             // lists directly.
