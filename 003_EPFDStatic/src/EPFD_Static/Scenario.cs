@@ -1441,15 +1441,15 @@ namespace EPFD_Static
                 SrsDb = ExamFileSrs;
             }
 
-            var tmp = DB.QueryFile_IENumerable(DB.GetAllLESGroups, SrsDb, NoticeIdInSrs);
-            if (tmp == null || !tmp.Any())
+            var incGroups = DB.QueryFile_IENumerable(DB.GetAllLESGroups, SrsDb, NoticeIdInSrs);
+            if (incGroups == null || !incGroups.Any())
             {
                 vm.Update($"No incoming groups are found. Check notice ID.");
                 return;
             }
 
-            var incAdmOrg = new AdmOrg(tmp.First().Field<string>("adm"), tmp.First().Field<string>("ntwk_org"));
-            foreach (var inc in tmp)
+            var incAdmOrg = new AdmOrg(incGroups.First().Field<string>("adm"), incGroups.First().Field<string>("ntwk_org"));
+            foreach (var inc in incGroups)
             {
                 var inc_bw = inc.Field<int>("bdwdth");
                 var incGrp = inc.Field<int>("grp_id");
@@ -2738,16 +2738,16 @@ namespace EPFD_Static
             // group is used.
             var doPreProvFiltering = NoticeIdInSrs > 200000000;
 
-            var tmp = DB.QueryFile_IENumerable(DB.GetGrpIdsFromNoticeExtAll, _localSrs, NoticeIdInSrs);
-            if (!(tmp != null && tmp.Any())) return false;
+            var incGroups = DB.QueryFile_IENumerable(DB.GetGrpIdsFromNoticeExtAll, _localSrs, NoticeIdInSrs);
+            if (!(incGroups != null && incGroups.Any())) return false;
 
-            IncAdmOrg = new AdmOrg(tmp.First().Field<string>("adm"), tmp.First().Field<string>("ntwk_org"));
-            IncSatName = tmp.First().Field<string>("sat_name");
+            IncAdmOrg = new AdmOrg(incGroups.First().Field<string>("adm"), incGroups.First().Field<string>("ntwk_org"));
+            IncSatName = incGroups.First().Field<string>("sat_name");
 
             var nm = limits.Limits.Where(r => r.Exam == LimitsExamType.EPFD_97B).Select(r =>
                 new {freq_min = r.RegFreq_min, freq_max = r.RegFreq_max}).Distinct().ToList();
 
-            foreach (var inc in tmp)
+            foreach (var inc in incGroups)
             {
                 // Receive groups are skipped, so only emission groups are checked.
                 if (inc.Field<string>("emi_rcp").Equals("R")) continue;
@@ -3441,40 +3441,40 @@ namespace EPFD_Static
                 {
                     // Removes the unfilled template sheets named after each case Type. The filled
                     // sheets carry the station in their names, so they are kept.
-                    var worksheet1 = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 1 - AzEl");
-                    if (worksheet1 != null)
+                    var worksheet = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 1 - AzEl");
+                    if (worksheet != null)
                     {
-                        xl.Workbook.Worksheets.Delete(worksheet1);
+                        xl.Workbook.Worksheets.Delete(worksheet);
                     }
 
-                    worksheet1 = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 2 - AzEl");
-                    if (worksheet1 != null)
+                    worksheet = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 2 - AzEl");
+                    if (worksheet != null)
                     {
-                        xl.Workbook.Worksheets.Delete(worksheet1);
+                        xl.Workbook.Worksheets.Delete(worksheet);
                     }
 
-                    worksheet1 = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 3 - AzEl");
-                    if (worksheet1 != null)
+                    worksheet = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 3 - AzEl");
+                    if (worksheet != null)
                     {
-                        xl.Workbook.Worksheets.Delete(worksheet1);
+                        xl.Workbook.Worksheets.Delete(worksheet);
                     }
 
-                    worksheet1 = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 1 - AlphaDelta");
-                    if (worksheet1 != null)
+                    worksheet = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 1 - AlphaDelta");
+                    if (worksheet != null)
                     {
-                        xl.Workbook.Worksheets.Delete(worksheet1);
+                        xl.Workbook.Worksheets.Delete(worksheet);
                     }
 
-                    worksheet1 = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 2 - AlphaDelta");
-                    if (worksheet1 != null)
+                    worksheet = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 2 - AlphaDelta");
+                    if (worksheet != null)
                     {
-                        xl.Workbook.Worksheets.Delete(worksheet1);
+                        xl.Workbook.Worksheets.Delete(worksheet);
                     }
 
-                    worksheet1 = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 3 - AlphaDelta");
-                    if (worksheet1 != null)
+                    worksheet = xl.Workbook.Worksheets.SingleOrDefault(x => x.Name == "Case 3 - AlphaDelta");
+                    if (worksheet != null)
                     {
-                        xl.Workbook.Worksheets.Delete(worksheet1);
+                        xl.Workbook.Worksheets.Delete(worksheet);
                     }
                 }
                 catch
